@@ -4,8 +4,8 @@ using System.Collections;
 public class NetStatistic : MonoBehaviour {
 
     private const string GAME_NAME = "KingdomWatcher";
-    private static string CCU_URL = "http://203.0.113.10:5000/api/Connect/{0}/{1}";
-    private static string CCU_GET_URL = "http://203.0.113.10:5000/api/ConnectCount/{0}";
+    private static string CCU_URL = "http://{2}/api/Connect/{0}/{1}";
+    private static string CCU_GET_URL = "http://{1}/api/ConnectCount/{0}";
 
     /// <summary>
     /// Builds the URLs and the single persistent instance before the first scene loads, so Instance
@@ -14,8 +14,9 @@ public class NetStatistic : MonoBehaviour {
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
     private static void Initialize()
     {
-        CCU_URL = string.Format(CCU_URL, GAME_NAME, SystemInfo.deviceUniqueIdentifier);
-        CCU_GET_URL = string.Format(CCU_GET_URL, GAME_NAME);
+        string server = System.Environment.GetEnvironmentVariable("CCU_SERVER") ?? "203.0.113.10:5000";
+        CCU_URL = string.Format(CCU_URL, GAME_NAME, SystemInfo.deviceUniqueIdentifier, server);
+        CCU_GET_URL = string.Format(CCU_GET_URL, GAME_NAME, server);
 
         Instance = new GameObject("NetStatistic").AddComponent<NetStatistic>();
         DontDestroyOnLoad(Instance.gameObject);

@@ -43,6 +43,12 @@ public class ShowUniversalMenu : MonoBehaviour {
         bookOpen = false;
         weaponsManager = FindObjectOfType<WeaponsManager>();
         gearController = FindObjectOfType<OVRGearVrController>();
+        vrinput.OnCancelUp += pauseGame;
+    }
+
+    void OnDestroy()
+    {
+        vrinput.OnCancelUp -= pauseGame;
     }
 
     public void pauseGame()

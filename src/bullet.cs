@@ -106,7 +106,7 @@ public class Bullet : MonoBehaviour {
             if (bulletType == "goop") {
                 target.GetComponentInParent<Enemy>().GetSlowed();
                 GameObject gm = Instantiate(goopPlacement, target.parent.position, Quaternion.Euler(new Vector3(0.0f, 0.0f, -54.52f)));
-                GoopPlacement script = gm.GetComponent<GoopPlacement>();
+                Goop script = gm.GetComponent<Goop>();
                 script.damage = damage/3;
             }
             // The target's parent must have at least two children. An enemy whose second child is
