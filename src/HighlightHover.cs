@@ -61,7 +61,7 @@ public class HighlightHover : MonoBehaviour {
     public GameObject arrowPtr;
     // Use this for initialization
     void Start () {
-        arrowPtr = GameObject.Find("arrow");
+        arrowPtr = GameObject.Find("arrowPointerObj");
         mm = FindObjectOfType<ModeManager>();
     }
 

@@ -57,6 +57,7 @@ public class ScoreManager : MonoBehaviour {
     {
         // Find analytics manager
         analyticsManager = FindObjectOfType<AnalyticsManager>();
+        endlessMode = MenuManager.endlessMode;
         
         // Log stage launch
         if (analyticsManager != null)
@@ -70,9 +71,6 @@ public class ScoreManager : MonoBehaviour {
         ogScale = healthBar.transform.localScale.x;
         gameOverBool = false;
 
-        // The menu's static flag overrides the inspector value, so analytics above logs the
-        // inspector value, not the one used in play.
-        endlessMode = MenuManager.endlessMode;
         if (endlessMode)
         {
             // In endless mode the scene's authored spawners are removed and replaced by one

@@ -341,8 +341,6 @@ public class Tower : MonoBehaviour
 
             //reflect all the new attributes in TowerSpot onto the newly built tower
             Tower newScript = newTower.GetComponent<Tower>();
-            newScript.upgradeUI = upgradeUI;
-            newScript.upgradingText = upgradingText;
             upgradingText.transform.parent.gameObject.SetActive(false);
             upgradeUI.SetActive(false);
             Sm.increaseMoney(-1*newScript.cost);
@@ -371,8 +369,6 @@ public class Tower : MonoBehaviour
 
             //reflect all the new attributes in TowerSpot onto the newly built tower
             Tower newScript = newTower.GetComponent<Tower>();
-            newScript.upgradeUI = upgradeUI;
-            newScript.upgradingText = upgradingText;
             upgradingText.transform.parent.gameObject.SetActive(false);
             upgradeUI.SetActive(false);
             Sm.increaseMoney(-1 * newScript.cost);

@@ -122,6 +122,7 @@ namespace UnityEngine
 		public bool fireEvents = true;
 
 		int m_Current = -1;
+		int m_Frame;
 		float m_Time;
 		bool m_Fresh;
 		readonly List<string> m_Triggers = new List<string>();
@@ -192,8 +193,21 @@ namespace UnityEngine
 			return m_States.Count > 0 ? Info(m_States[0], 0f) : new AnimatorStateInfo(null, 0f, 0f);
 		}
 
+		// Unity puts an Animator that was disabled or inactive back to its default state: one not
+		// updated last frame starts over.
+		void Wake()
+		{
+			if (m_Frame != 0 && m_Frame < Time.frameCount - 1)
+			{
+				m_Current = -1;
+				m_Triggers.Clear();
+			}
+			m_Frame = Time.frameCount;
+		}
+
 		public void SetTrigger(string name)
 		{
+			Wake();
 			if (!m_Triggers.Contains(name))
 				m_Triggers.Add(name);
 		}
@@ -202,6 +216,7 @@ namespace UnityEngine
 		// another one starts at 0, as in Unity.
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
+			Wake();
 			AnimatorStateData s = Find(stateName);
 			if (s == null)
 				return;
@@ -233,6 +248,7 @@ namespace UnityEngine
 
 		internal override void EngineUpdate(float deltaTime)
 		{
+			Wake();
 			if (m_Current < 0)
 			{
 				if (m_States.Count == 0)

@@ -50,6 +50,7 @@ namespace UnityEngine
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go) go.transform.root.gameObject.m_Scene = Engine.s_DontDestroyScene;
+			Engine.s_Version++;
 		}
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type) => Engine.FindAll(type).FirstOrDefault();
@@ -88,6 +89,7 @@ namespace UnityEngine
 			transform.m_GameObject = this;
 			m_Components.Add(transform);
 			Engine.s_Objects.Add(this);
+			Engine.s_Version++;
 			foreach (Type t in components) AddComponent(t);
 		}
 
@@ -103,6 +105,7 @@ namespace UnityEngine
 			if (value == m_ActiveSelf) return;
 			bool was = activeInHierarchy;
 			m_ActiveSelf = value;
+			Engine.s_Version++;
 			if (was != activeInHierarchy && IsLive) Engine.ActivationChanged(this, !was);
 		}
 
@@ -114,6 +117,7 @@ namespace UnityEngine
 					if (t != null && GetComponent(t) == null) AddComponent(t);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.m_GameObject = this;
+			if (type.Assembly != typeof(Object).Assembly) Cloner.Defaults(c);
 			m_Components.Add(c);
 			Engine.Added(c);
 			return c;
@@ -151,10 +155,10 @@ namespace UnityEngine
 				if (c is MonoBehaviour mb && !mb.m_Destroyed) Engine.Call(mb, methodName, value);
 		}
 
-		public static GameObject Find(string name) => Engine.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-		public static GameObject FindGameObjectWithTag(string tag) => Engine.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
+		public static GameObject Find(string name) => Engine.ActiveObjects().FirstOrDefault(g => g.name == name && !g.m_Destroyed);
+		public static GameObject FindGameObjectWithTag(string tag) => Engine.ActiveObjects().FirstOrDefault(g => g.tag == tag && !g.m_Destroyed);
 		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.ActiveObjects().Where(g => g.tag == tag && !g.m_Destroyed).ToArray();
 	}
 
 	public class Component : Object
@@ -279,6 +283,7 @@ namespace UnityEngine
 			m_Parent?.m_Children.Remove(this);
 			m_Parent = p;
 			p?.m_Children.Add(this);
+			Engine.s_Version++;
 			if (worldPositionStays)
 			{
 				position = pos;
@@ -550,6 +555,10 @@ namespace UnityEngine
 		internal static SceneData s_ActiveScene, s_DontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
 		internal static (string name, AsyncOperation op) s_PendingScene;
 		static int s_Suspend;
+		internal static int s_Version;
+		static int s_CacheVersion = -1;
+		static GameObject[] s_Active;
+		static readonly Dictionary<Type, Object[]> s_ByType = new Dictionary<Type, Object[]>();
 		static readonly List<Component> s_Pending = new List<Component>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -580,6 +589,7 @@ namespace UnityEngine
 			s_DontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
 			s_PendingScene = default;
 			s_Suspend = 0;
+			s_Version++;
 			QuitRequested = false;
 			Time.time = Time.unscaledTime = Time.timeSinceLevelLoad = Time.deltaTime = Time.unscaledDeltaTime = 0f;
 			Time.timeScale = 1f;
@@ -595,6 +605,7 @@ namespace UnityEngine
 		{
 			var go = new GameObject(name);
 			go.m_Scene = null;
+			s_Version++;
 			return go;
 		}
 
@@ -658,7 +669,7 @@ namespace UnityEngine
 			foreach (Coroutine c in s_Coroutines.ToArray())
 				if (!c.m_Done && c.m_Frame < Time.frameCount && (c.m_Wait == null || c.m_Wait())) Resume(c);
 			s_Coroutines.RemoveAll(c => c.m_Done);
-			foreach (GameObject go in LiveObjects().Where(g => g.activeInHierarchy).ToArray())
+			foreach (GameObject go in ActiveObjects())
 				foreach (Component c in go.m_Components.ToArray())
 					if (!c.m_Destroyed && !(c is Behaviour b && !b.enabled))
 						Guard(() => c.EngineUpdate(Time.deltaTime));
@@ -685,22 +696,40 @@ namespace UnityEngine
 				DestroyNow(go);
 			if (s_ActiveScene != null) s_ActiveScene.loaded = false;
 			s_ActiveScene = new SceneData { name = name };
+			s_Version++;
 			Time.timeSinceLevelLoad = 0f;
 			Build(build);
 		}
 
 		internal static IEnumerable<GameObject> LiveObjects() => s_Objects.Where(g => g.IsLive).ToArray();
 
-		internal static IEnumerable<Object> FindAll(Type type) =>
-			LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components.Cast<Object>().Prepend(g))
-				.Where(o => type.IsInstanceOfType(o) && !o.m_Destroyed);
+		/// <summary>The live, active objects, worked out again only after the hierarchy changed.</summary>
+		internal static GameObject[] ActiveObjects()
+		{
+			if (s_CacheVersion != s_Version)
+			{
+				s_CacheVersion = s_Version;
+				s_ByType.Clear();
+				s_Active = s_Objects.Where(g => g.IsLive && g.activeInHierarchy).ToArray();
+			}
+			return s_Active;
+		}
 
-		static MonoBehaviour[] Running() => LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components.OfType<MonoBehaviour>())
+		internal static IEnumerable<Object> FindAll(Type type)
+		{
+			GameObject[] active = ActiveObjects();
+			if (!s_ByType.TryGetValue(type, out Object[] found))
+				s_ByType[type] = found = active.SelectMany(g => g.m_Components.Cast<Object>().Prepend(g)).Where(type.IsInstanceOfType).ToArray();
+			return found.Where(o => !o.m_Destroyed);
+		}
+
+		static MonoBehaviour[] Running() => ActiveObjects().SelectMany(g => g.m_Components.OfType<MonoBehaviour>())
 			.Where(mb => mb.enabled && !mb.m_Destroyed).ToArray();
 		static bool Running(MonoBehaviour mb) => !mb.m_Destroyed && mb.enabled && mb.gameObject.activeInHierarchy;
 
 		internal static void Added(Component c)
 		{
+			s_Version++;
 			s_Pending.Add(c);
 			if (s_Suspend == 0) Flush();
 		}
@@ -749,6 +778,7 @@ namespace UnityEngine
 
 		internal static void DestroyNow(Object obj)
 		{
+			s_Version++;
 			if (obj is GameObject go)
 			{
 				foreach (Transform child in go.transform) DestroyNow(child.gameObject);
@@ -856,6 +886,7 @@ namespace UnityEngine
 				copy = CopyTree(source, map);
 				copy.name = source.name + "(Clone)";
 				copy.m_Scene = scene;
+				Engine.s_Version++;
 				if (parent != null) copy.transform.SetParent(parent, false);
 				if (placed)
 				{
@@ -891,6 +922,19 @@ namespace UnityEngine
 			foreach (Transform child in source.transform)
 				CopyTree(child.gameObject, map).transform.SetParent(go.transform, false);
 			return go;
+		}
+
+		/// <summary>The engine's serializer gives a new script empty strings, arrays and lists, never null.</summary>
+		internal static void Defaults(Component c)
+		{
+			for (Type t = c.GetType(); t != null && !s_EngineBases.Contains(t); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) || f.GetValue(c) != null) continue;
+					if (f.FieldType == typeof(string)) f.SetValue(c, "");
+					else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+				}
 		}
 
 		static readonly HashSet<Type> s_EngineBases = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform) };
