@@ -104,6 +104,8 @@ public static class StageUI
 
 		// ---- pause menu, book, a tip panel (items usable from the tower are tagged alwaysActivated)
 		T Always<T>(T script) where T : Component { script.tag = "alwaysActivated"; return script; }
+		// Resume shows the current weapon again, so pausing hides that (not the rig).
+		named["UniversalMenu"].GetComponent<ShowUniversalMenu>().BowAndArrow = named["bow"];
 		Always(Gaze<ResumeGame>("resume", named["PausePanel"], -2, 11, 5));
 		Always(Gaze<OpenBook>("bookButton", named["PausePanel"], 0, 11, 5));
 		Always(Gaze<QuitToMenu>("quitButton", named["PausePanel"], 2, 11, 5));
@@ -132,7 +134,10 @@ public static class StageUI
 		endless.affectEndless = endless.endless = true;
 		endless.loadingScreen = loading;
 
-		// ---- teleport between tower and building area, and the next-wave button
+		// ---- teleport between tower and building area (archerTower + (0, 9.6, 0) is the player's place), next wave
+		Transform archer = named["archerTower"].transform;
+		archer.position = new Vector3(0, 0.4f, 0);
+		archer.GetComponent<BoxCollider>().center = new Vector3(0, 8.1f, 0);
 		var tpText = Hidden(Scenes.Obj("tpHereText", null, 0, 12, 0));
 		Scenes.Obj<TextMesh>("text", tpText);
 		var highlight = Hidden(Scenes.Obj("highlightBox"));

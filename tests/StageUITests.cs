@@ -186,7 +186,7 @@ public class StageUITests
 		Assert.Equal("TAP TO TELEPORT HERE!", GameObject.Find("tpHereText").GetComponentInChildren<TextMesh>().text);
 		Play.Input("click", "wait 1");
 		Assert.True(Mode.Archery && !Mode.Building && rig.activeSelf);
-		Near(Named("archerTower").transform.position + new Vector3(0, 9.6f, 0), player.position);
+		Near(new Vector3(0, 10, 0), player.position);
 		Assert.Equal(0f, player.eulerAngles.y, 2);
 		Assert.True(GameObject.Find("Cube").GetComponent<VRInteractiveItem>().activated);
 		Assert.False(GameObject.Find("nextwave").GetComponent<VRInteractiveItem>().activated);
