@@ -2,6 +2,7 @@
 // events (one a line) into input for the device stand-ins. The tests use it the same way.
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 public static class Host
@@ -52,6 +53,14 @@ public static class Host
 				break;
 			default: Console.Error.WriteLine("unknown event: " + line); break;
 		}
+	}
+
+	/// <summary>What a player would see: the scene, and the texts shown in it.</summary>
+	public static string Screen()
+	{
+		var shown = UnityEngine.Object.FindObjectsOfType<TextMesh>().Where(t => t.text != "").Select(t => t.name + ": " + t.text.Replace("\n", " "))
+			.Concat(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.enabled && t.text != "").Select(t => t.name + ": " + t.text.Replace("\n", " ")));
+		return "[" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "] " + string.Join(" | ", shown);
 	}
 
 	/// <summary>Turns the head (the main camera) toward the named object's collider, or its position.</summary>

@@ -18,6 +18,7 @@ static class Program
 		while (!Engine.QuitRequested && (seconds <= 0 || Time.unscaledTime < seconds) && (line = Console.ReadLine()) != null)
 			Host.Apply(line);
 		if (seconds > 0) Engine.Run(seconds - Time.unscaledTime);
+		Console.WriteLine(Host.Screen());
 		return 0;
 	}
 }

@@ -346,6 +346,7 @@ public static class StageScene
 		ap.enemySpawner = spawners.transform;
 		ap.UIStats = stats;
 		ap.hint = Hide(N("Hint"));
+		ap.hint.AddComponent<TextMesh>().text = "Hint";
 		bc.arrowPtr = xc.arrowPtr = ap.gameObject;
 
 		// ---- power-ups, thunder cloud, barrel

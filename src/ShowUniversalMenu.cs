@@ -46,11 +46,6 @@ public class ShowUniversalMenu : MonoBehaviour {
         vrinput.OnCancelUp += pauseGame;
     }
 
-    void OnDestroy()
-    {
-        vrinput.OnCancelUp -= pauseGame;
-    }
-
     public void pauseGame()
     {
         // In the menu scene, back on the first dialog asks to quit; on any other dialog it steps
