@@ -22,7 +22,7 @@ namespace Photon
 
 public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
 
-public enum DisconnectCause { ExceptionOnConnect, DisconnectByServerTimeout }
+public enum DisconnectCause { ExceptionOnConnect }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
@@ -69,10 +69,7 @@ public class RoomOptions
 	public bool PublishUserId;
 }
 
-public class TypedLobby
-{
-	public static readonly TypedLobby Default = new TypedLobby();
-}
+public class TypedLobby { }
 
 public class PhotonPlayer
 {
@@ -274,9 +271,7 @@ public static class PhotonServer
 
 	public class SentRpc
 	{
-		public PhotonPlayer From;
 		public PhotonPlayer To;
-		public PhotonView View;
 		public string Method;
 		public object[] Args;
 	}
@@ -360,12 +355,6 @@ public static class PhotonServer
 	public static GameObject Instantiate(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation)
 	{
 		return Spawn(owner, prefabName, position, rotation);
-	}
-
-	/// <summary>A free view id of that player's range (as the player's own AllocateViewID would give).</summary>
-	public static int AllocateViewID(PhotonPlayer player)
-	{
-		return Allocate(player.ID);
 	}
 
 	/// <summary>That player sends an RPC to the local client: the method runs on the local copy of the view.</summary>
@@ -496,7 +485,7 @@ public static class PhotonServer
 			foreach (PhotonPlayer p in local.room.players.Where(x => !x.IsLocal)) {
 				bool hit = targetPlayer != null ? targetPlayer == p : toOthers || (target == PhotonTargets.MasterClient && p.IsMasterClient);
 				if (hit) {
-					Sent.Add(new SentRpc { From = local, To = p, View = view, Method = method, Args = args });
+					Sent.Add(new SentRpc { To = p, Method = method, Args = args });
 				}
 			}
 		}

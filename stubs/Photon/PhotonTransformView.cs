@@ -24,6 +24,22 @@ public class PhotonTransformViewScaleModel
 	public bool SynchronizeEnabled = true;
 }
 
+// The serialize step the three controls share.
+file static class TransformViewStream
+{
+	internal static void Serialize<T>(bool synchronizeEnabled, T current, ref T network, PhotonStream stream)
+	{
+		if (!synchronizeEnabled) {
+			return;
+		}
+		if (stream.isWriting) {
+			stream.SendNext(current);
+		} else {
+			network = (T)stream.ReceiveNext();
+		}
+	}
+}
+
 public class PhotonTransformViewPositionControl
 {
 	const float Speed = 10f;
@@ -47,14 +63,7 @@ public class PhotonTransformViewPositionControl
 
 	public void OnPhotonSerializeView(Vector3 currentPosition, PhotonStream stream, PhotonMessageInfo info)
 	{
-		if (!m_Model.SynchronizeEnabled) {
-			return;
-		}
-		if (stream.isWriting) {
-			stream.SendNext(currentPosition);
-		} else {
-			m_NetworkPosition = (Vector3)stream.ReceiveNext();
-		}
+		TransformViewStream.Serialize(m_Model.SynchronizeEnabled, currentPosition, ref m_NetworkPosition, stream);
 	}
 }
 
@@ -78,14 +87,7 @@ public class PhotonTransformViewRotationControl
 
 	public void OnPhotonSerializeView(Quaternion currentRotation, PhotonStream stream, PhotonMessageInfo info)
 	{
-		if (!m_Model.SynchronizeEnabled) {
-			return;
-		}
-		if (stream.isWriting) {
-			stream.SendNext(currentRotation);
-		} else {
-			m_NetworkRotation = (Quaternion)stream.ReceiveNext();
-		}
+		TransformViewStream.Serialize(m_Model.SynchronizeEnabled, currentRotation, ref m_NetworkRotation, stream);
 	}
 }
 
@@ -109,13 +111,6 @@ public class PhotonTransformViewScaleControl
 
 	public void OnPhotonSerializeView(Vector3 currentScale, PhotonStream stream, PhotonMessageInfo info)
 	{
-		if (!m_Model.SynchronizeEnabled) {
-			return;
-		}
-		if (stream.isWriting) {
-			stream.SendNext(currentScale);
-		} else {
-			m_NetworkScale = (Vector3)stream.ReceiveNext();
-		}
+		TransformViewStream.Serialize(m_Model.SynchronizeEnabled, currentScale, ref m_NetworkScale, stream);
 	}
 }

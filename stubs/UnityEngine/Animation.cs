@@ -50,16 +50,10 @@ namespace UnityEngine
 	{
 		readonly string m_Name;
 
-		internal AnimatorStateInfo(string name, float normalizedTime, float length)
+		internal AnimatorStateInfo(string name)
 		{
 			m_Name = name;
-			this.normalizedTime = normalizedTime;
-			this.length = length;
 		}
-
-		// Integer part: the loops done; fraction: progress in the current loop.
-		public float normalizedTime { get; }
-		public float length { get; }
 
 		// Takes the state's name or "Layer.Name" (the only layer is "Base Layer").
 		public bool IsName(string name) => m_Name != null && (name == m_Name || name == "Base Layer." + m_Name);
@@ -183,14 +177,11 @@ namespace UnityEngine
 			return null;
 		}
 
-		AnimatorStateInfo Info(AnimatorStateData s, float time) =>
-			new AnimatorStateInfo(s.name, s.length > 0f ? time / s.length : 1f, s.length);
-
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			if (m_Current >= 0)
-				return Info(Current, m_Time);
-			return m_States.Count > 0 ? Info(m_States[0], 0f) : new AnimatorStateInfo(null, 0f, 0f);
+				return new AnimatorStateInfo(Current.name);
+			return new AnimatorStateInfo(m_States.Count > 0 ? m_States[0].name : null);
 		}
 
 		// Unity puts an Animator that was disabled or inactive back to its default state: one not
@@ -234,14 +225,14 @@ namespace UnityEngine
 			AnimatorStateData old = Current;
 			if (old != null)
 			{
-				AnimatorStateInfo oldInfo = Info(old, m_Time);
+				AnimatorStateInfo oldInfo = new AnimatorStateInfo(old.name);
 				foreach (StateMachineBehaviour b in old.behaviours.ToArray())
 					Own(b).OnStateExit(this, oldInfo, 0);
 			}
 			m_Current = m_States.IndexOf(s);
 			m_Time = time;
 			m_Fresh = true;
-			AnimatorStateInfo info = Info(s, time);
+			AnimatorStateInfo info = new AnimatorStateInfo(s.name);
 			foreach (StateMachineBehaviour b in s.behaviours.ToArray())
 				Own(b).OnStateEnter(this, info, 0);
 		}
@@ -305,7 +296,6 @@ namespace UnityEngine
 	public enum WrapMode
 	{
 		Default = 0,
-		Once = 1,
 		Loop = 2,
 		ClampForever = 8,
 	}
@@ -323,8 +313,6 @@ namespace UnityEngine
 	{
 		float m_Length;
 		readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
-
-		public AnimationClip() { }
 
 		// Host API: a clip of `length` seconds.
 		public AnimationClip(string name, float length, WrapMode wrapMode = WrapMode.Default)
@@ -362,14 +350,12 @@ namespace UnityEngine
 		public float speed = 1f;
 		// Seconds played; going on past length while a looping clip plays.
 		public float time;
-		public float length => clip.length;
 	}
 
 	public class Animation : Behaviour
 	{
-		// The default clip, played on start when playAutomatically is set.
+		// The default clip, played on start.
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 
 		[SerializeField] List<AnimationClip> m_Clips = new List<AnimationClip>();
 		[SerializeField] List<string> m_ClipNames = new List<string>();
@@ -428,12 +414,8 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isPlaying => m_Playing != null;
-
-		public bool IsPlaying(string name) => m_Playing != null && m_Playing.name == name;
-
 		// Plays the default clip.
-		public bool Play()
+		bool Play()
 		{
 			if (clip == null)
 				return false;
@@ -447,7 +429,7 @@ namespace UnityEngine
 		}
 
 		// Stops the others (and what was queued); one already playing goes on without rewinding.
-		public bool Play(string animation)
+		bool Play(string animation)
 		{
 			AnimationState state = this[animation];
 			if (state == null)
@@ -491,21 +473,12 @@ namespace UnityEngine
 			return PlayQueued(animation);
 		}
 
-		// Stops and rewinds.
-		public void Stop()
-		{
-			if (m_Playing != null)
-				m_Playing.time = 0f;
-			m_Playing = null;
-			m_Queue.Clear();
-		}
-
 		internal override void EngineUpdate(float deltaTime)
 		{
 			if (!m_Started)
 			{
 				m_Started = true;
-				if (playAutomatically && clip != null && m_Playing == null)
+				if (clip != null && m_Playing == null)
 					Play();
 			}
 
@@ -569,8 +542,6 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		[SerializeField] Keyframe[] m_Keys;
-
-		public AnimationCurve() : this(new Keyframe[0]) { }
 
 		public AnimationCurve(params Keyframe[] keys)
 		{

@@ -158,7 +158,6 @@ namespace UnityEngine
 		public static GameObject Find(string name) => Engine.ActiveObjects().FirstOrDefault(g => g.name == name && !g.m_Destroyed);
 		public static GameObject FindGameObjectWithTag(string tag) => Engine.ActiveObjects().FirstOrDefault(g => g.tag == tag && !g.m_Destroyed);
 		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.ActiveObjects().Where(g => g.tag == tag && !g.m_Destroyed).ToArray();
 	}
 
 	public class Component : Object
@@ -195,7 +194,6 @@ namespace UnityEngine
 					Engine.Call(mb, value ? "OnEnable" : "OnDisable");
 			}
 		}
-		public bool isActiveAndEnabled => m_Enabled && m_GameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -216,17 +214,12 @@ namespace UnityEngine
 		{
 			if (routine != null) routine.m_Done = true;
 		}
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in m_Coroutines) if (c.m_Stack.Contains(routine)) c.m_Done = true;
-		}
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in m_Coroutines) c.m_Done = true;
 			m_Coroutines.Clear();
 		}
 		public void Invoke(string methodName, float time) => Engine.s_Invokes.Add((this, methodName, Time.time + time));
-		public void CancelInvoke() => Engine.s_Invokes.RemoveAll(i => i.target == this);
 		public static void print(object message) => Debug.Log(message);
 	}
 
@@ -266,7 +259,6 @@ namespace UnityEngine
 			return new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
 		}
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
 		public Transform parent { get => m_Parent; set => SetParent(value, true); }
 		public Transform root => m_Parent == null ? this : m_Parent.root;
@@ -355,8 +347,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress => isDone ? 1f : 0f;
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public static class Time
@@ -367,9 +357,7 @@ namespace UnityEngine
 		public static float unscaledTime { get; internal set; }
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup => unscaledTime;
 	}
 
 	public static class Application
@@ -429,15 +417,9 @@ namespace UnityEngine
 			Values[key] = value;
 			Save();
 		}
-		public static void Save() => File.WriteAllLines(FilePath, Values.Select(kv => kv.Key + "\t" + kv.Value));
+		static void Save() => File.WriteAllLines(FilePath, Values.Select(kv => kv.Key + "\t" + kv.Value));
 		public static void SetInt(string key, int value) => Set(key, value.ToString());
-		public static void SetFloat(string key, float value) => Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-		public static void SetString(string key, string value) => Set(key, value);
 		public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) =>
-			Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
-		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteAll()
 		{
 			Values.Clear();
@@ -492,10 +474,8 @@ namespace UnityEngine
 		static bool Get(object button) => s_Buttons.TryGetValue(button, out var s) && s.pressed;
 		static bool Changed(object button, bool to) => s_Buttons.TryGetValue(button, out var s) && s.pressed == to && s.frame == Time.frameCount;
 
-		public static bool GetMouseButton(int button) => Get(button);
 		public static bool GetMouseButtonDown(int button) => Changed(button, true);
 		public static bool GetMouseButtonUp(int button) => Changed(button, false);
-		public static bool GetKey(KeyCode key) => Get(key);
 		public static bool GetKeyDown(KeyCode key) => Changed(key, true);
 		public static bool GetKeyUp(KeyCode key) => Changed(key, false);
 		public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out float v) ? v : 0f;

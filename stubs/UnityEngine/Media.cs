@@ -127,7 +127,7 @@ namespace UnityEngine
 		// Host API (Unity: main.playOnAwake): the system plays from the moment its object is active.
 		public bool playOnAwake = true;
 
-		// 0: not played or stopped yet, 1: playing, 2: stopped.
+		// 0: not played yet, 1: playing.
 		int m_State;
 
 		public bool isPlaying => m_State == 1 || (m_State == 0 && playOnAwake && gameObject.activeInHierarchy);
@@ -135,11 +135,6 @@ namespace UnityEngine
 		public void Play()
 		{
 			m_State = 1;
-		}
-
-		public void Stop()
-		{
-			m_State = 2;
 		}
 	}
 
@@ -215,16 +210,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call)
 		{
 			m_Listeners.Add(call);
-		}
-
-		public void RemoveListener(UnityAction call)
-		{
-			m_Listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			m_Listeners.Clear();
 		}
 
 		public void Invoke()
@@ -305,7 +290,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone { get { lock (m_Lock) return m_Done; } }
+		bool isDone { get { lock (m_Lock) return m_Done; } }
 
 		// The body ("" until done).
 		public string text { get { lock (m_Lock) return m_Text; } }
