@@ -40,13 +40,13 @@ public class UpgradeArrow : MonoBehaviour
     /// </summary>
     void upgradeArrow(){
         if (arrowType == "fire"){
-            bowController.arrow_prefab = fireArrow;
+            bowController.normalArrow = fireArrow;
             FindObjectOfType<UpgradingUI>().headline.text = "Purchased!";
 
         }
 
          if (arrowType == "ice"){
-            bowController.arrow_prefab = iceArrow;
+            bowController.normalArrow = iceArrow;
            FindObjectOfType<UpgradingUI>().headline.text = "Purchased!";
         }
 

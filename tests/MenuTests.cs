@@ -89,10 +89,7 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void Job20_Intro()
 	{
-		Play.Start("intro");
-		Engine.RegisterScene("fade", MenuScenes.BuildFade);
-		SceneManager.LoadScene("fade");
-		Engine.Step();
+		Play.Start("fade");
 		Engine.Run(4.9f);
 		Assert.Equal("fade", SceneManager.GetActiveScene().name);
 		Engine.Run(0.2f);
@@ -118,7 +115,6 @@ public class MenuTests : IDisposable
 		{
 			first = Scenes.Obj<PlatformInitialize>("Platform");
 			second = Scenes.Obj<PlatformInitialize>("Platform (reloaded)");
-			first.m_myOculusID = second.m_myOculusID = "";
 		});
 		Engine.Run(1);
 		Assert.True(Engine.QuitRequested);

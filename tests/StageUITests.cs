@@ -124,12 +124,10 @@ public class StageUITests
 		Assert.Equal("Not enough gold!", offer.text);
 		Assert.Equal(30, bow.damage);
 
-		// In the building area the bow is put away; the bow itself picks its arrow every frame.
-		Named("BowAndArrow").SetActive(false);
-		Play.Input("look arrowUpgrade", "click", "look Fire Arrow", "click");
+		Play.Input("look arrowUpgrade", "click", "look Fire Arrow", "click", "wait 0.1");
 		Assert.Same(Named("FireArrow"), bow.arrow_prefab);
 		Assert.Equal("Purchased!", Menu.headline.text);
-		Play.Input("look R", "click", "look Ice Arrow", "click");
+		Play.Input("look R", "click", "look Ice Arrow", "click", "wait 0.1");
 		Assert.Same(Named("IceArrow"), bow.arrow_prefab);
 		Assert.Empty(Engine.Exceptions);
 	}
