@@ -62,6 +62,9 @@ public class MenuTests : IDisposable
 		Play.Input("look Endless", "click", "wait 0.1", "look Endless 1", "click", "wait 0.1");
 		Assert.Equal(StageScene.Names[0], SceneManager.GetActiveScene().name);
 		Assert.True(Play.Find<ScoreManager>().endlessMode);
+		var launched = mixpanel.Mixpanel.Tracked.Last(e => e.Name == "StageLaunched").Properties;
+		Assert.Equal(StageScene.Names[0], launched["StageSelected"].Data);
+		Assert.Equal(true, launched["EndlessMode"].Data);
 	}
 
 	[Fact]
