@@ -1,16 +1,13 @@
 // Builders of the `menu` and `intro` scenes, and of `fade`, the first scene of a run, whose
 // fadeControl loads the intro (blank placeholders: the objects, names, tags and wiring the scripts use).
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Utils;
+using static Scenes;
 
 public static class MenuScenes
 {
 	public const string CountPrefix = "Players online: ";
-
-	static void Set(object target, string field, object value) =>
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
 	/// <summary>`Player` (tag Player) with `Main Camera` (tag MainCamera) at head height, which fades in on start.</summary>
 	static GameObject Rig()

@@ -2,7 +2,6 @@
 // start positions, the camera rig with its two raycasters and reticle, the dialogs with their
 // NetButtons, and the `NetPrefabs/NetPlayer` prefab (bow, damage parts, bars, voice, views).
 using System.Collections.Generic;
-using System.Reflection;
 using Locus.VoiceChat;
 using UnityEngine;
 using UnityEngine.Events;
@@ -14,13 +13,6 @@ public static class NetScene
 {
 	public const string PlayerPath = "NetPrefabs/NetPlayer";
 	static GameObject s_Player;
-
-	static T Set<T>(T target, params object[] fields)
-	{
-		for (int i = 0; i < fields.Length; i += 2)
-			target.GetType().GetField((string)fields[i], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, fields[i + 1]);
-		return target;
-	}
 
 	static AnimationCurve Curve(float from, float to) => new AnimationCurve(new Keyframe(0, from), new Keyframe(1, to));
 

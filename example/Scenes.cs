@@ -1,6 +1,7 @@
 // The scenes, built in code by name (the engine's scene files are not written; art is a blank
 // placeholder: empty objects with colliders where the game casts or collides). Each scene's own
 // file holds its builder; this one registers them and holds the small helpers they share.
+using System.Reflection;
 using UnityEngine;
 
 public static class Scenes
@@ -40,6 +41,14 @@ public static class Scenes
 
 	/// <summary>A prefab root: outside the scene, to instantiate from.</summary>
 	public static GameObject Prefab(string name) => Engine.MakePrefab(name);
+
+	/// <summary>Sets fields by name, private [SerializeField] ones too, as the editor does: name, value, name, value...</summary>
+	public static T Set<T>(T target, params object[] fields)
+	{
+		for (int i = 0; i < fields.Length; i += 2)
+			target.GetType().GetField((string)fields[i], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, fields[i + 1]);
+		return target;
+	}
 
 	public static AudioClip Clip(string name, float length = 1f) => new AudioClip(name, length);
 }

@@ -3,10 +3,10 @@
 // spots with their switches, towers and bullets, power-ups, the thunder cloud and a barrel. The stage
 // UI (gaze menus, pause, teleport...) is added last by StageUI.Build.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Utils;
+using static Scenes;
 
 public static class StageScene
 {
@@ -28,8 +28,6 @@ public static class StageScene
 			box.center = new Vector3(0, cy, 0);
 			return go;
 		}
-		void Set(object target, string field, object value) =>
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 		AudioSource Audio(GameObject go, string clip = null, bool play = false)
 		{
 			var src = go.AddComponent<AudioSource>();

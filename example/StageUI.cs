@@ -4,6 +4,7 @@
 using System.Reflection;
 using UnityEngine;
 using VRStandardAssets.Utils;
+using static Scenes;
 
 public static class StageUI
 {
@@ -12,8 +13,6 @@ public static class StageUI
 		var named = StageScene.Named;
 		GameObject cam = named["Main Camera"], rig = named["BowAndArrow"], remote = named["TrackedRemote"];
 		GameObject gm = named["_GAME MANAGER_"], ap = named["arrowPointerObj"];
-		void Set(object target, string field, object value) =>
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 		GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
 		// A gaze item on go (a box unless it has a collider) and a script wired to it.
 		T On<T>(GameObject go) where T : MonoBehaviour
