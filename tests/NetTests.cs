@@ -32,6 +32,16 @@ public class NetTests
 		return Object.FindObjectsOfType<NetPlayer>().First(n => n.photonView.owner == p);
 	}
 
+	/// <summary>We choose a character, Bob joins and is ready, and we press start.</summary>
+	static (NetPlayer me, NetPlayer bob) StartRound()
+	{
+		NetPlayer me = Connect("look Character1", "click");
+		NetPlayer bob = Join("Bob", 1);
+		Rpc(bob, bob, "OnPlayerReady", true);
+		Play.Input("look StartButton", "click");
+		return (me, bob);
+	}
+
 	static PhotonPlayer Owner(Component c) => c.GetComponent<PhotonView>().owner;
 	static void Rpc(Component from, Component on, string method, params object[] args) =>
 		PhotonServer.RPC(Owner(from), on.GetComponent<PhotonView>(), method, args);
@@ -97,10 +107,7 @@ public class NetTests
 	[Fact]
 	public void Job28_DuelRound()
 	{
-		NetPlayer me = Connect("look Character1", "click");
-		NetPlayer bob = Join("Bob", 1);
-		Rpc(bob, bob, "OnPlayerReady", true);
-		Play.Input("look StartButton", "click");
+		var (me, bob) = StartRound();
 		Assert.False(PhotonNetwork.room.IsOpen);
 		Assert.True(Shown("CountDown"));
 		Rpc(bob, bob, "OnStartGame", 3f);
@@ -272,10 +279,7 @@ public class NetTests
 	[Fact]
 	public void Round_ScoresOrderedWhenNoOneSurvives()
 	{
-		NetPlayer me = Connect("look Character1", "click");
-		NetPlayer bob = Join("Bob", 1);
-		Rpc(bob, bob, "OnPlayerReady", true);
-		Play.Input("look StartButton", "click");
+		var (me, bob) = StartRound();
 		NetGameManager.Instance.Score_Damage(me, 25);
 		NetGameManager.Instance.Score_Damage(bob, 50);
 		Rpc(bob, bob, "OnGetHit", 100);
