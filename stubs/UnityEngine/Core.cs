@@ -672,7 +672,7 @@ namespace UnityEngine
 		static void LoadNow(string name)
 		{
 			if (!s_Scenes.TryGetValue(name, out Action build)) throw new ArgumentException("No scene named " + name);
-			foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null && g.m_Scene != s_DontDestroyScene).ToArray())
+			foreach (GameObject go in s_Objects.Where(g => g.IsLive && g.transform.parent == null && g.m_Scene != s_DontDestroyScene).ToArray())
 				DestroyNow(go);
 			if (s_ActiveScene != null) s_ActiveScene.loaded = false;
 			s_ActiveScene = new SceneData { name = name };
@@ -680,8 +680,6 @@ namespace UnityEngine
 			Time.timeSinceLevelLoad = 0f;
 			Build(build);
 		}
-
-		internal static IEnumerable<GameObject> LiveObjects() => s_Objects.Where(g => g.IsLive).ToArray();
 
 		/// <summary>The live, active objects, worked out again only after the hierarchy changed.</summary>
 		internal static GameObject[] ActiveObjects()
