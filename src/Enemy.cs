@@ -287,13 +287,13 @@ public class Enemy : MonoBehaviour {
 			speed = 0;
 
 			frozenCDLeft -= Time.deltaTime;
-			anim.speed = 0;
+			if (anim) anim.speed = 0;
 
 			if (frozenCDLeft <= 0) {
 				frozenCDLeft = frozenCD;
 				frozen = false;
 				speed = normspeed;
-				anim.speed = 1;
+				if (anim) anim.speed = 1;
 			}
 		}
 
@@ -509,7 +509,7 @@ public class Enemy : MonoBehaviour {
 			pathNodeIndex = 0;
 		}
 		attacking = false;
-	    anim.SetTrigger ("Walk");
+	    if (anim) anim.SetTrigger ("Walk");
 		gameOver = true;
 	}
 

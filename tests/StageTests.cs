@@ -216,7 +216,11 @@ public class StageTests
 		Assert.Equal("Path", goblin.pathGO.name);
 		Assert.Equal("JukePath", rogue.pathGO.name);
 		Assert.Equal("FlyingPath", bird.pathGO.name);
+		cyclops.GetFrozen();
+		Play.Input("wait 0.1");
+		Assert.Equal(0, cyclops.speed);
 		Play.Input("wait 15");
+		Assert.Equal(6, cyclops.speed);
 		var spots = Named("FinalSpots").transform;
 		Assert.All(Enumerable.Range(0, 3), i => Assert.True(spots.GetChild(i).GetComponent<PathNode>().occupied));
 		Assert.True(Sm.towerHealth < 1200 - 100);
@@ -236,6 +240,8 @@ public class StageTests
 	public void Job07_GameOver()
 	{
 		Start();
+		var cyclops = Spawn("Cyclops", 5, 0, 15, 6);
+		cyclops.pathGO = new GameObject("noPath");
 		var goblin = Spawn("Goblin", 0, 0, 15, 8);
 		goblin.pathGO = new GameObject("noPath");
 		Sm.towerHealth = 10;
@@ -246,7 +252,7 @@ public class StageTests
 		Assert.True(Named("CastleFire").activeSelf);
 		Assert.All(Named("HealthBar").transform.Cast<Transform>(), s => Assert.False(s.gameObject.activeSelf));
 		Assert.True(Named("GameOverMusic").GetComponent<AudioSource>().isPlaying);
-		Assert.True(goblin.gameOver);
+		Assert.True(cyclops.gameOver && goblin.gameOver);
 		Assert.Equal("GameOverNodes", goblin.pathGO.name);
 		Sm.TakeDamage(10);
 		var logged = mixpanel.Mixpanel.Tracked.Where(t => t.Name == "GameOverSingle").ToList();
