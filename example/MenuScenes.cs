@@ -116,6 +116,8 @@ public static class MenuScenes
 			{
 				var go = Button(prefix + (i + 1), panel, i - 0.5f).AddComponent<GoToScene>();
 				go.sceneName = StageScene.Names[i];
+				go.affectEndless = true;
+				go.endless = endless;
 				go.loadingScreen = loading;
 			}
 		}

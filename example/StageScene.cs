@@ -398,7 +398,9 @@ public static class StageScene
 			tw.xRot = Scenes.Obj("xRot", yrot).transform;
 			tw.bulletSpawn = Scenes.Obj("bulletSpawn", yrot, 0, 0.5f, 1);
 			tw.displayBullet = Scenes.Obj("displayBullet", yrot, 0, 0.5f, 0.5f);
-			var ui = Hide(Col(Scenes.Obj("upgradeUI", t, 0, 8, 0), 1.5f, 1, 0.3f));
+			// Shown in the tower's first frame only where UpgradeTower (StageUI) hides it at its Start.
+			var ui = Col(Scenes.Obj("upgradeUI", t, 0, 8, 0), 1.5f, 1, 0.3f);
+			ui.SetActive(next1 != null && next2 != null);
 			ui.AddComponent<UpgradeTarget>().tower = tw;
 			Scenes.Obj("overlay", ui);
 			Text("cost", ui);

@@ -41,10 +41,10 @@ public static class StageUI
 		Scenes.Obj<ThrottleProcessing>("Throttle");
 		cam.AddComponent<VRTrackingReset>();
 
-		// ---- tower upgrade labels (children 1 and 2 of each tower's upgradeUI)
+		// ---- tower upgrade labels (children 1 and 2 of the upgradeUI of each tower with two next levels)
 		foreach (GameObject tower in named.Values)
 		{
-			if (tower.GetComponent<Tower>() == null) continue;
+			if (tower.GetComponent<Tower>()?.nextLevelPrefab2 == null) continue;
 			Transform ui = tower.transform.Find("upgradeUI");
 			ui.gameObject.AddComponent<UpgradeTower>();
 			for (int choice = 1; choice <= 2; choice++)

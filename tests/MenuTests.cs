@@ -59,7 +59,7 @@ public class MenuTests : IDisposable
 		Assert.Null(GameObject.Find("Endless Stages"));
 		Assert.Empty(Engine.Exceptions);
 
-		Play.Input("look Endless", "click", "wait 0.1", "look Endless 1", "click", "wait 0.1");
+		Play.Input("look Normal", "click", "wait 0.1", "back", "look Endless", "click", "wait 0.1", "look Endless 1", "click", "wait 0.1");
 		Assert.Equal(StageScene.Names[0], SceneManager.GetActiveScene().name);
 		Assert.True(Play.Find<ScoreManager>().endlessMode);
 		var launched = mixpanel.Mixpanel.Tracked.Last(e => e.Name == "StageLaunched").Properties;

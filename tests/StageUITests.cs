@@ -82,20 +82,20 @@ public class StageUITests
 		ap.firstTowerBuilt = true;
 		Tower rock = Build("TowerSpot1", "RockTower");
 		Tower goo = Build("TowerSpot2", "GooTower");
-		TextMesh rockCost = rock.upgradeUI.transform.GetChild(1).GetComponent<TextMesh>();
+		Assert.False(rock.upgradeUI.activeSelf);
 
-		Shoot(rock.transform.position + Vector3.up * 3);
-		Assert.Equal("10g", rockCost.text);
-		Assert.False(rock.upgradeUI.transform.GetChild(0).gameObject.activeSelf);
 		Shoot(rock.transform.position + Vector3.up * 3);
 		Assert.True(rock.upgradeUI.activeSelf);
+		Assert.False(rock.upgradeUI.transform.GetChild(0).gameObject.activeSelf);
 		Shoot(rock.upgradeUI.transform.position);
 		Play.Input("wait 1");
-		Assert.True(rock == null && TowerOf("Fire") != null);
+		Tower fire = TowerOf("Fire");
+		Assert.True(rock == null && fire != null);
 		Assert.Equal(12, rock.upgradeCost);
 		Assert.Equal(500 - 60 - 80 - 10, Score.money);
+		Shoot(fire.transform.position + Vector3.up * 3);
+		Assert.Equal("MAX LEVEL", fire.upgradeCostText.text);
 
-		Shoot(goo.transform.position + Vector3.up * 3);
 		Shoot(goo.transform.position + Vector3.up * 3);
 		Assert.Equal("Puddle  110g", goo.upgradeUI.transform.GetChild(1).GetComponent<TextMesh>().text);
 		Assert.Equal("Snow  110g", goo.upgradeUI.transform.GetChild(2).GetComponent<TextMesh>().text);
@@ -378,14 +378,15 @@ public class StageUITests
 		Assert.Equal((10, 5), (rock.upgradeCost, Score.money));
 
 		Score.money = 500;
-		Tower fire = Build("TowerSpot2", "RockFire");
+		Tower fire = Object.Instantiate(Named("RockFire"), Named("TowerSpot2").transform.position, Quaternion.identity).GetComponent<Tower>();
+		Play.Input("wait 0.1");
 		fire.upgradeTarget();
 		Assert.Equal("MAX LEVEL", fire.upgradeCostText.text);
 		Assert.True(fire.upgradeUI.transform.GetChild(0).gameObject.activeSelf);
 		fire.upgradeTower();
 		Play.Input("wait 0.1");
 		Assert.Equal(2, Object.FindObjectsOfType<Tower>().Length);
-		Assert.Equal(400, Score.money);
+		Assert.Equal(500, Score.money);
 		Assert.Empty(Engine.Exceptions);
 	}
 
