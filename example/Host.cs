@@ -22,7 +22,8 @@ public static class Host
 
 	/// <summary>
 	/// One device event: wait &lt;seconds&gt;, look &lt;object name&gt;, down, up, click, back,
-	/// key &lt;KeyCode&gt;, controller on|off, dpad left|right, touch &lt;x&gt;.
+	/// key &lt;KeyCode&gt;, controller on|off, dpad left|right, touch &lt;x&gt;, pause on|off,
+	/// axis &lt;name&gt; &lt;value&gt;.
 	/// </summary>
 	public static void Apply(string line)
 	{
@@ -51,16 +52,23 @@ public static class Host
 				Press(() => OVRInput.SetButton(OVRInput.Button.PrimaryTouchpad, true), () => OVRInput.SetButton(OVRInput.Button.PrimaryTouchpad, false));
 				OVRInput.SetAxis2D(OVRInput.Axis2D.PrimaryTouchpad, Vector2.zero);
 				break;
+			case "pause": Engine.SetPaused(arg == "on"); Engine.Step(); break;
+			case "axis":
+				string[] axis = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				Engine.SetAxis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
+				Engine.Step();
+				break;
 			default: Console.Error.WriteLine("unknown event: " + line); break;
 		}
 	}
 
-	/// <summary>What a player would see: the scene, and the texts shown in it.</summary>
+	/// <summary>What a player would see: the scene, the view's direction (Euler angles) and the texts shown in it.</summary>
 	public static string Screen()
 	{
+		string view = Camera.main != null ? "view " + Camera.main.transform.eulerAngles + " | " : "";
 		var shown = UnityEngine.Object.FindObjectsOfType<TextMesh>().Where(t => t.text != "").Select(t => t.name + ": " + t.text.Replace("\n", " "))
 			.Concat(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.enabled && t.text != "").Select(t => t.name + ": " + t.text.Replace("\n", " ")));
-		return "[" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "] " + string.Join(" | ", shown);
+		return "[" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "] " + view + string.Join(" | ", shown);
 	}
 
 	/// <summary>Turns the head (the main camera) toward the named object's collider, or its position.</summary>

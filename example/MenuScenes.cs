@@ -1,5 +1,6 @@
-// Builders of the `menu` and `intro` scenes, and of `fade`, the first scene of a run, whose
-// fadeControl loads the intro (blank placeholders: the objects, names, tags and wiring the scripts use).
+// Builders of the `menu` and `intro` scenes, and of `fade`, the first scene of a run, with the
+// entitlement check and fadeControl, which loads the intro (blank placeholders: the objects, names,
+// tags and wiring the scripts use).
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Utils;
@@ -30,10 +31,11 @@ public static class MenuScenes
 		return audio;
 	}
 
-	/// <summary>The first scene: the view fades in, then fadeControl loads the intro.</summary>
+	/// <summary>The first scene: the entitlement check, and the view fades in, then fadeControl loads the intro.</summary>
 	public static void BuildFade()
 	{
 		Rig();
+		Scenes.Obj<PlatformInitialize>("Platform");
 		Audio(Scenes.Obj<fadeControl>("Fade").gameObject, "intro music", true);
 	}
 

@@ -1,5 +1,6 @@
-// The start: does the engine host's part. Loads the named scene, runs frames at a fixed step and
-// takes device input from standard input, one event a line (see Host.Apply).
+// The start: does the engine host's part. Loads the named scene, runs frames at a fixed step, each
+// no sooner than its time on the clock, and takes device input from standard input, one event a
+// line (see Host.Apply).
 using System;
 using UnityEngine;
 
@@ -13,6 +14,7 @@ static class Program
 			return 2;
 		}
 		float seconds = args.Length > 1 ? float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+		Engine.RealTime = true;
 		Host.Start(args[0]);
 		string line;
 		while (!Engine.QuitRequested && (seconds <= 0 || Time.unscaledTime < seconds) && (line = Console.ReadLine()) != null)

@@ -92,14 +92,9 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void Job20_Intro()
 	{
-		Play.Start("fade");
-		Engine.Run(4.9f);
-		Assert.Equal("fade", SceneManager.GetActiveScene().name);
-		Engine.Run(0.2f);
-		Assert.Equal("intro", SceneManager.GetActiveScene().name);
-
+		Play.Start("intro");
 		var splash = GameObject.Find("Splash").GetComponent<AudioSource>();
-		Engine.Run(2.9f - Time.timeSinceLevelLoad);
+		Engine.Run(2.9f);
 		Assert.Empty(splash.played);
 		Engine.Run(0.2f);
 		Assert.True(splash.isPlaying);
@@ -112,16 +107,13 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void Job21_EntitlementCheck()
 	{
-		Play.Start("menu");
-		PlatformInitialize first = null, second = null;
-		Engine.Build(() =>
-		{
-			first = Scenes.Obj<PlatformInitialize>("Platform");
-			second = Scenes.Obj<PlatformInitialize>("Platform (reloaded)");
-		});
+		Play.Start("fade");
+		var first = Play.Find<PlatformInitialize>();
+		var second = Scenes.Obj<PlatformInitialize>("Platform (reloaded)");
 		Engine.Run(1);
 		Assert.True(Engine.QuitRequested);
 		Assert.True(Play.Logged("not passed"));
+		Assert.Equal("fade", SceneManager.GetActiveScene().name);
 		Assert.Equal("", first.m_myOculusID);
 		Assert.True(second == null);
 		Assert.Single(Engine.Log, l => l.Contains("Core.Initialize"));

@@ -249,8 +249,7 @@ public class NetTests
 
 		Play.Input("key Tab");
 		Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
-		Engine.SetAxis("Horizontal", 1);
-		Play.Input("wait 1");
+		Play.Input("axis Horizontal 1", "wait 1");
 		Assert.InRange(Camera.main.transform.eulerAngles.y, 4.5f, 5.5f);
 		Play.Input("key Tab");
 		Assert.Equal(CursorLockMode.None, Cursor.lockState);

@@ -253,8 +253,8 @@ public class StageUITests
 		Assert.Same(Named("Player").transform, rig.parent);
 		Assert.True(gaze.enabled && !pointer.enabled);
 		int recenters = UnityEngine.VR.InputTracking.recenterCount;
-		Camera.main.SendMessage("OnApplicationPause", true);
-		Assert.Equal(recenters + 1, UnityEngine.VR.InputTracking.recenterCount);
+		Play.Input("pause on", "pause off");
+		Assert.Equal(recenters + 2, UnityEngine.VR.InputTracking.recenterCount);
 		Assert.Empty(Engine.Exceptions);
 
 		Play.Start("menu");

@@ -571,6 +571,7 @@ namespace UnityEngine
 			s_Suspend = 0;
 			s_Version++;
 			QuitRequested = false;
+			s_Clock.Restart();
 			Time.time = Time.unscaledTime = Time.timeSinceLevelLoad = Time.deltaTime = Time.unscaledDeltaTime = 0f;
 			Time.timeScale = 1f;
 			Time.frameCount = 0;
@@ -616,6 +617,15 @@ namespace UnityEngine
 		public static void SetMouseButton(int button, bool pressed) => Input.Set(button, pressed);
 		public static void SetKey(KeyCode key, bool pressed) => Input.Set(key, pressed);
 		public static void SetAxis(string name, float value) => Input.s_Axes[name] = value;
+		/// <summary>The application paused (headset off, app in the background) or resumed: every running script gets OnApplicationPause.</summary>
+		public static void SetPaused(bool paused)
+		{
+			foreach (MonoBehaviour mb in Running()) Call(mb, "OnApplicationPause", paused);
+		}
+
+		/// <summary>When set, each frame waits until its unscaled time has passed on the clock (the start; tests leave it off).</summary>
+		public static bool RealTime;
+		static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
 
 		/// <summary>Runs frames for the given seconds of unscaled time, or until the game quits.</summary>
 		public static void Run(float seconds)
@@ -629,6 +639,7 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.unscaledDeltaTime = FrameTime;
 			Time.unscaledTime += FrameTime;
+			if (RealTime) System.Threading.Thread.Sleep(Math.Max(0, (int)(Time.unscaledTime * 1000 - s_Clock.ElapsedMilliseconds)));
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.timeSinceLevelLoad += Time.deltaTime;

@@ -227,10 +227,11 @@ namespace UnityEngine.VR
 		// For tests: how many times Recenter was called.
 		public static int recenterCount { get; private set; }
 
-		// There is no headset: recentering only counts.
+		// There is no headset: recentering only counts and says so.
 		public static void Recenter()
 		{
 			recenterCount++;
+			Debug.Log("InputTracking.Recenter");
 		}
 	}
 }
