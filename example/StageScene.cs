@@ -141,7 +141,7 @@ public static class StageScene
 		bc.arrow_prefab = bc.normalArrow = arrow;
 		bc.gameManager = gm;
 		bc.anim = bowAnim;
-		bc.speedMod = bc.ogSpeedMod = 1;
+		bc.speedMod = 1;
 		bc.damage = 10;
 		bc.shootSpeed = 30;
 		bc.powerUpCD = 20;

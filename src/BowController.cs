@@ -43,9 +43,12 @@ public class BowController : MonoBehaviour {
     public GameObject powerUpTimer;
     PowerUpManager powerUpManager;
 
+    void Awake () {
+		ogSpeedMod = speedMod;
+    }
+
     void Start () {
         reticle = FindObjectOfType<VRStandardAssets.Utils.Reticle>();
-		ogSpeedMod = speedMod;
         audioSrc = GetComponent<AudioSource>();
         modeMgr = gameManager.GetComponent<ModeManager>();
         scoreMgr = gameManager.GetComponent<ScoreManager>();

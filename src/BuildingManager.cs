@@ -28,7 +28,7 @@ public class BuildingManager : MonoBehaviour {
 	void Update () {
 	    if (cooldownLeft<0)
         {
-            selectedTower = towerPrefabs[UnityEngine.Random.Range(0, towerPrefabs.Length - 1)];
+            selectedTower = towerPrefabs[UnityEngine.Random.Range(0, towerPrefabs.Length)];
             // Each reroll shifts the cooldown by up to five seconds either way, so the delay
             // drifts away from baseCooldown over time.
             cooldown += UnityEngine.Random.Range(-5f, 5f);
@@ -36,7 +36,7 @@ public class BuildingManager : MonoBehaviour {
             TowerSpot[] objects = FindObjectsOfType<TowerSpot>();
             if (!objects[currentTowerSpot].spawnedBox)
             {
-                currentTowerSpot = UnityEngine.Random.Range(0, objects.Length - 2);
+                currentTowerSpot = UnityEngine.Random.Range(0, objects.Length);
             }       
         }
 

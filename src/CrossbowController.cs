@@ -69,6 +69,7 @@ public class CrossbowController : MonoBehaviour {
         {
             Destroy(arrow);
             arrow = null;
+            readyToFire = false;
         }
         
 

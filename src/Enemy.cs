@@ -148,8 +148,11 @@ public class Enemy : MonoBehaviour {
 				footstepTwo.time = 0.15f; //sketchy b/c the speed changes
 				
 
-				animationEnemy.GetClip ("Walk").AddEvent (footstepOne);
-				animationEnemy.GetClip ("Walk").AddEvent (footstepTwo);
+				// The clip is shared by every cyclops, so its footsteps are added once.
+				if (!System.Array.Exists (animationEnemy.GetClip ("Walk").events, e => e.functionName == "Footstep")) {
+					animationEnemy.GetClip ("Walk").AddEvent (footstepOne);
+					animationEnemy.GetClip ("Walk").AddEvent (footstepTwo);
+				}
 			}
 		}
 
@@ -190,9 +193,9 @@ public class Enemy : MonoBehaviour {
 
                     animationEnemy.CrossFade("Attack");
 
-                    // The event is added each time this runs, so a clip that is reused can carry
-                    // more than one DamageTower event.
-                    animationEnemy.GetClip("Attack").AddEvent(attack);
+                    // The clip is shared by every enemy of the type, so the event is added once.
+                    if (!System.Array.Exists(animationEnemy.GetClip("Attack").events, e => e.functionName == "DamageTower"))
+                        animationEnemy.GetClip("Attack").AddEvent(attack);
                 }
 
                 attacking = true;
@@ -273,9 +276,9 @@ public class Enemy : MonoBehaviour {
 		if (slowed) {
 			speed = slowspeed;
 
-			slowedCD -= Time.deltaTime;
-			if (slowedCD <= 0) {
-				slowedCD = slowedTimer;
+			slowedTimer -= Time.deltaTime;
+			if (slowedTimer <= 0) {
+				slowedTimer = slowedCD;
 				slowed = false;
 				gooped = false;
 				speed = normspeed;
@@ -408,14 +411,14 @@ public class Enemy : MonoBehaviour {
 
 	/// <summary>
 	/// Goop damage lands only on the first hit until the slow wears off; later hits only renew the
-	/// slow.
+	/// slow. A golem, never slowed, takes it on every hit.
 	/// </summary>
 	public void GetGooped(float damage) {
 		if (!gooped) {
 			TakeDamage (damage);
 		}
 		GetSlowed ();
-		gooped = true;
+		gooped = slowed;
 	}
 
 	public void GetSlowed() {
@@ -480,7 +483,8 @@ public class Enemy : MonoBehaviour {
 				animationEnemy.CrossFade("Death");
 
 
-				animationEnemy.GetClip ("Death").AddEvent (die);
+				if (!System.Array.Exists (animationEnemy.GetClip ("Death").events, e => e.functionName == "Die"))
+					animationEnemy.GetClip ("Death").AddEvent (die);
 
 
 			}

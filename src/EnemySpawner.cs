@@ -244,9 +244,9 @@ public class EnemySpawner : MonoBehaviour
         WaveComponent newWaveComp = new WaveComponent();
         newWaveComp.enemyPrefab = enemyPrefab;
 
-        // First try 1 to 3, retries allow up to 4, until the count fits the whole budget.
+        // First try 1 to 3, retries allow up to 4, until the count fits the budget left.
         var randomNum = UnityEngine.Random.Range(1, 4);
-        while (randomNum * enemyStats.difficulty > spendingPoints)
+        while (randomNum * enemyStats.difficulty > spendingPoints - points)
         {
             randomNum = UnityEngine.Random.Range(1, 5);
         }

@@ -25,6 +25,11 @@ public class MenuComponent : MonoBehaviour {
         if(type == "openPanel"){ m_InteractiveItem.OnClick += openPanel; }
 
 	}
+
+	void OnDisable () {
+        if(type == "nextPanel") { m_InteractiveItem.OnClick -= nextPanel; }
+        if(type == "openPanel"){ m_InteractiveItem.OnClick -= openPanel; }
+	}
 	
 	// Update is called once per frame
 	void Update () {

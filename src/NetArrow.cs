@@ -40,7 +40,7 @@ public class NetArrow : Photon.MonoBehaviour {
 		if (tg == null) {
 			return;
 		}
-		if (!ownerPlayer.IsAlive) {
+		if (ownerPlayer == null || !ownerPlayer.IsAlive) {
 			return;
 		}
 
@@ -80,12 +80,13 @@ public class NetArrow : Photon.MonoBehaviour {
 	}
 
 	IEnumerator DestroyArrow (float time) {
-		// A negative time destroys at once; the view id is released one frame after the destroy.
+		// A negative time destroys at once; the view id is released with the destroy, as a
+		// coroutine stops when its object is destroyed.
 		if (time > 0f) {
 			yield return new WaitForSeconds(time);
 		}
+		PhotonNetwork.UnAllocateViewID(photonView.viewID);
 		Destroy(gameObject);
 		yield return null;
-		PhotonNetwork.UnAllocateViewID(photonView.viewID);
 	}
 }

@@ -209,12 +209,12 @@ public class ScoreManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Negative gain spends gold; it also adds the negative amount to totalGoldEarned.
+    /// Negative gain spends gold; only gains count in totalGoldEarned.
     /// </summary>
     public void increaseMoney(int gain)
     {
         money += gain;
-        totalGoldEarned += gain;
+        totalGoldEarned += Mathf.Max(gain, 0);
         moneyText.GetComponent<TextMesh>().text = money.ToString() + "g";
 
         // The storm is only offered while the player can afford its cost.

@@ -244,8 +244,8 @@ public class Tower : MonoBehaviour
                 }
             }
 
-            //attach all lightning towers to enemy
-            if(towerType == "Lightning" && distance <= range)
+            //attach all lightning towers to enemy; each shoots an enemy once when it attaches
+            if(towerType == "Lightning" && distance <= range && enemy.lightningTowers.Add(this))
             {
                 ShootAt(enemy);
             }

@@ -209,6 +209,7 @@ public class UpgradingUI : MonoBehaviour
 			currentSelection.SetActive(false);
 			currentListObj =  listOfItems.transform.Find(currentList).gameObject;
 			currentSelection = currentListObj.transform.GetChild(0).gameObject; 
+			currentSelectionIndex = 0;
 			currentSelection.SetActive(true);
 			headline.text = currentSelection.name;
 		}
@@ -220,6 +221,7 @@ public class UpgradingUI : MonoBehaviour
 			currentSelection.SetActive(false);
 			currentListObj =  listOfItems.transform.Find(currentList).gameObject;
 			currentSelection = currentListObj.transform.GetChild(0).gameObject;
+			currentSelectionIndex = 0;
 			currentSelection.SetActive(true);
 			headline.text = currentSelection.name;
 			bm.SelectTowerType(towerPrefabs[currentSelection.name]);

@@ -15,6 +15,11 @@ public class StartTutorial : MonoBehaviour {
         m_InteractiveItem.OnClick += startPulse;
     }
 
+    private void OnDisable()
+    {
+        m_InteractiveItem.OnClick -= startPulse;
+    }
+
     // Use this for initialization
     void Start () {
     }

@@ -136,7 +136,10 @@ public class NetTests
 	{
 		Connect("look Character1", "click");
 		var waiting = Dialogs.GetComponentInChildren<WaitingCanvas>();
-		Play.Input("look PracticeTarget", "down", "wait 1.2", "up", "wait 0.3");
+		Play.Input("look PracticeTarget", "down");
+		int arrowId = Object.FindObjectsOfType<NetArrow>().Single(a => a.transform.parent).photonView.viewID;
+		Play.Input("wait 1.2", "up", "wait 0.3");
+		Assert.DoesNotContain(arrowId, PhotonServer.UsedIds);
 		Assert.Contains(waiting.GetComponent<AudioSource>().played, c => c == waiting.PracticeShotClip);
 		Assert.NotNull(GameObject.Find("HitEffect(Clone)"));
 		Assert.Empty(Engine.Exceptions);

@@ -102,7 +102,7 @@ public class StageTests
 		Play.Input("controller on", "touch 0.9");
 		Assert.Equal("bow", weapons.currentMode);
 		Assert.False(crossbow.activeSelf);
-		Play.Input("dpad left", "wait 0.6");
+		Play.Input("dpad left", "click", "wait 0.6");
 		Assert.Equal(1, weapons.currentIndex);
 		Assert.NotNull(crossbow.GetComponentInChildren<ArrowController>());
 		Assert.Empty(Engine.Exceptions);
@@ -233,6 +233,18 @@ public class StageTests
 		Assert.Equal(money + 5, Sm.money);
 		Assert.Equal(3, Play.Find<EnemyManager>().getEnemyCount());
 		Assert.Equal(2, Enumerable.Range(0, 3).Count(i => spots.GetChild(i).GetComponent<PathNode>().occupied));
+
+		// A second cyclops attacks beside the first; their shared clips keep one event of each kind.
+		var second = Spawn("Cyclops", cyclops.transform.position.x, 0, cyclops.transform.position.z);
+		second.pathGO = new GameObject("noPath");
+		Play.Input("wait 0.1");
+		var clips = cyclops.animatedBody.GetComponent<Animation>();
+		money = Sm.money;
+		cyclops.TakeDamage(1000);
+		second.TakeDamage(1000);
+		Play.Input("wait 1.5");
+		Assert.Equal(money + 2 * 5, Sm.money);
+		Assert.Equal(new[] { 2, 1, 1 }, new[] { "Walk", "Attack", "Death" }.Select(c => clips.GetClip(c).events.Length));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -308,8 +320,9 @@ public class StageTests
 		var a = Spawn("Cyclops", -20, 0, 45);
 		var b = Spawn("Cyclops", -25, 0, 40);
 		Play.Input("wait 0.1");
-		Assert.Contains(Object.FindObjectsOfType<Bullet>(), x => x.target == a.transform.GetChild(0));
-		Assert.Contains(Object.FindObjectsOfType<Bullet>(), x => x.target == b.transform.GetChild(0));
+		var zap = lightning.GetComponent<Tower>();
+		Assert.True(a.lightningTowers.Contains(zap) && b.lightningTowers.Contains(zap));
+		Assert.Equal(2, zap.GetComponent<AudioSource>().played.Count(c => c == zap.fireNoise));
 
 		var goo = Object.Instantiate(Named("GooTower"), new Vector3(-20, 0, -40), Quaternion.identity);
 		var gooped = Spawn("Goblin", -20, 0, -35);

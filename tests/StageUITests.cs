@@ -70,6 +70,9 @@ public class StageUITests
 		Assert.Equal("Cannon", Mode.currentTower.GetComponent<Tower>().towerType);
 		Assert.Equal(120, Score.money);
 		Assert.False(Menu.transform.GetChild(0).gameObject.activeSelf);
+		Menu.setUp(Mode.currentTower.transform.position, "RockUpgrades", Mode.currentTower);
+		Play.Input("look R", "click");
+		Assert.Equal("Goop 80g", Menu.headline.text);
 		Play.Input("wait 0.1");
 		Assert.Empty(Engine.Exceptions);
 	}

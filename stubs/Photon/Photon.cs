@@ -257,7 +257,7 @@ public static class PhotonNetwork
 
 	public static void UnAllocateViewID(int viewID)
 	{
-		PhotonServer.usedIds.Remove(viewID);
+		PhotonServer.UsedIds.Remove(viewID);
 	}
 }
 
@@ -286,7 +286,8 @@ public static class PhotonServer
 	internal static State state;
 	internal static PhotonPlayer local = new PhotonPlayer(true, "");
 	internal static readonly List<Room> rooms = new List<Room>();
-	internal static readonly HashSet<int> usedIds = new HashSet<int>();
+	/// <summary>View ids allocated and not yet released.</summary>
+	public static readonly HashSet<int> UsedIds = new HashSet<int>();
 	static readonly Dictionary<int, int> lastSubId = new Dictionary<int, int>();
 	static readonly Dictionary<PhotonPlayer, List<GameObject>> owned = new Dictionary<PhotonPlayer, List<GameObject>>();
 	static readonly List<KeyValuePair<int, Action>> queue = new List<KeyValuePair<int, Action>>();
@@ -372,7 +373,7 @@ public static class PhotonServer
 	public static void Reset()
 	{
 		rooms.Clear();
-		usedIds.Clear();
+		UsedIds.Clear();
 		lastSubId.Clear();
 		owned.Clear();
 		queue.Clear();
@@ -437,7 +438,7 @@ public static class PhotonServer
 		lastSubId.TryGetValue(ownerId, out last);
 		for (int i = 0; i < 999; i++) {
 			last = last % 999 + 1;
-			if (usedIds.Add(ownerId * 1000 + last)) {
+			if (UsedIds.Add(ownerId * 1000 + last)) {
 				lastSubId[ownerId] = last;
 				return ownerId * 1000 + last;
 			}

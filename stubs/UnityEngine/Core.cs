@@ -933,8 +933,10 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != null && !s_EngineBases.Contains(t) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
+					// A script's HashSet, Dictionary and the like are not serialized: the copy keeps its own initial value.
 					bool serialized = all || (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)
-						&& !typeof(Delegate).IsAssignableFrom(f.FieldType));
+						&& !typeof(Delegate).IsAssignableFrom(f.FieldType)
+						&& !(f.FieldType.IsGenericType && f.FieldType.Assembly == typeof(List<>).Assembly && f.FieldType.GetGenericTypeDefinition() != typeof(List<>)));
 					if (serialized) f.SetValue(to, CopyValue(f.GetValue(from), map, all));
 				}
 		}
