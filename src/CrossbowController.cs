@@ -58,7 +58,7 @@ public class CrossbowController : MonoBehaviour {
         scoreMgr = gameManager.GetComponent<ScoreManager>();
         anim = GetComponent<Animator>();
         powerUpCDLeft = powerUpCD;
-        readyToFire = true;
+        readyToFire = false;
         powerUpManager = FindObjectOfType<PowerUpManager>();
         gearController = FindObjectOfType<OVRGearVrController>();
     }

@@ -86,7 +86,7 @@ public class StageTests
 	{
 		Start();
 		var weapons = Play.Find<WeaponsManager>();
-		Play.Input("dpad right", "wait 0.6");
+		Play.Input("dpad right", "click", "wait 0.6");
 		Assert.Equal("crossbow", weapons.currentMode);
 		Assert.False(Named("bow").activeSelf);
 		var crossbow = Named("crossbow");
