@@ -266,7 +266,7 @@ public class Enemy : MonoBehaviour {
 		if (attacking && attackWithCode) {
 			attackingCDLeft -= Time.deltaTime;
 			if (attackingCDLeft < 0 && !dead) {
-				anim.SetTrigger ("Attack");
+				if (anim) anim.SetTrigger ("Attack");
 				attackingCDLeft = attackingCD;
 				DamageTower ();
 			}
