@@ -91,6 +91,7 @@ public class Enemy : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		attackingCDLeft = attackingCD;
+		slowedTimer = slowedCD;
 
 		enemyManager = FindObjectOfType<EnemyManager>();
 		enemyManager.addEnemy (this);
