@@ -111,7 +111,7 @@ public class Tower : MonoBehaviour
         upgradeCostText.color = new Color(.6f, 1f, .4f);
         upgradeUI.transform.GetChild(0).gameObject.SetActive(false);
         upgradeUI.GetComponent<BoxCollider>().enabled = true;
-        //& Check if maxed out
+        // Check if maxed out
         if (nextLevelPrefab1 == null)
         {
             upgradeUI.transform.GetChild(0).gameObject.SetActive(true);
