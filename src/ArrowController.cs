@@ -244,7 +244,7 @@ public class ArrowController : MonoBehaviour {
                 // after 5 s.
                 anim.SetTrigger("HitBreak");
 
-                GameObject newSpark = Instantiate(sparkEffect, transform.position, Quaternion.identity) as GameObject;
+                GameObject newSpark = Instantiate(sparkEffect, transform.position, Quaternion.identity);
                 Destroy(gameObject, 5);
             }
         }

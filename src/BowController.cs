@@ -93,7 +93,7 @@ public class BowController : MonoBehaviour {
             if (!modeMgr.gearController.getConnectedAndActive() && Input.GetMouseButtonDown(0)
                 || modeMgr.gearController.getConnectedAndActive() && OVRInput.GetDown(OVRInput.Button.PrimaryIndexTrigger, OVRInput.Controller.Active))
             {
-                arrow = (GameObject)Instantiate(arrow_prefab, fire_pos.position, Quaternion.Euler(fire_pos.eulerAngles));
+                arrow = Instantiate(arrow_prefab, fire_pos.position, Quaternion.Euler(fire_pos.eulerAngles));
                 holding = true;
                 audioSrc.PlayOneShot(drawArrow);
                 arrow.transform.parent = gameObject.transform;
@@ -128,7 +128,7 @@ public class BowController : MonoBehaviour {
                 Debug.Log(speedMod);
 
                 audioSrc.Stop();
-                GameObject shoot = Instantiate(shootEffect, fire_pos.position, Quaternion.Euler(fire_pos.eulerAngles.x, fire_pos.eulerAngles.y, fire_pos.eulerAngles.z)) as GameObject;
+                GameObject shoot = Instantiate(shootEffect, fire_pos.position, Quaternion.Euler(fire_pos.eulerAngles.x, fire_pos.eulerAngles.y, fire_pos.eulerAngles.z));
                 shoot.transform.parent = fire_pos;
                 audioSrc.PlayOneShot(releaseArrow);
                 anim.Play("release");

@@ -151,7 +151,7 @@ public class CrossbowController : MonoBehaviour {
     public void readyAgain()
     {
         readyToFire = true;
-        arrow = (GameObject)Instantiate(arrow_prefab, fire_pos.position, Quaternion.Euler(fire_pos.eulerAngles));
+        arrow = Instantiate(arrow_prefab, fire_pos.position, Quaternion.Euler(fire_pos.eulerAngles));
         arrow.transform.parent = gameObject.transform;
         arrow.transform.localScale = new Vector3(.295f, .192f, .324f);
     }

@@ -124,7 +124,7 @@ public class NetBow : MonoBehaviour {
 	}
 
 	public void StartHold(int viewId) {
-        arrow = (NetArrow)GameObject.Instantiate(arrow_prefab, fire_pos.position, fire_pos.rotation);
+        arrow = GameObject.Instantiate(arrow_prefab, fire_pos.position, fire_pos.rotation);
         arrow.GetComponent<PhotonView>().viewID = viewId;
         
 
@@ -144,7 +144,7 @@ public class NetBow : MonoBehaviour {
 
 		audioSrc.Stop();
 
-        var effect = (GameObject)Instantiate(shootEffect, fire_pos.position, Quaternion.Euler(fire_pos.eulerAngles.x, fire_pos.eulerAngles.y, fire_pos.eulerAngles.z));
+        var effect = Instantiate(shootEffect, fire_pos.position, Quaternion.Euler(fire_pos.eulerAngles.x, fire_pos.eulerAngles.y, fire_pos.eulerAngles.z));
         effect.transform.parent = fire_pos;
 		
         audioSrc.PlayOneShot(releaseArrow);

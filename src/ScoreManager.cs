@@ -80,7 +80,7 @@ public class ScoreManager : MonoBehaviour {
                 Destroy(EnemySpawner.GetChild(i).gameObject);
             }
 
-            GameObject spawner = (GameObject)Instantiate(waveSpawn, EnemySpawner);
+            GameObject spawner = Instantiate(waveSpawn, EnemySpawner);
             EnemySpawner spawnScript = spawner.GetComponent<EnemySpawner>();
             spawnScript.pathsToChoose = paths;
             spawnScript.stageStart = stageStart;
