@@ -83,9 +83,9 @@ public class ArrowController : MonoBehaviour {
 
             hitSomething = true;
 
-			Vector3 randhitpos = new Vector3(0, 0.5f);
+			Vector3 hitOffset = new Vector3(0, 0.5f);
 
-			Instantiate(EnemyHit, other.transform.position + randhitpos, Quaternion.Euler(-90, 0, 0));
+			Instantiate(EnemyHit, other.transform.position + hitOffset, Quaternion.Euler(-90, 0, 0));
 
 			
 			// A head hitbox is expected two levels below the Enemy object.
@@ -144,7 +144,7 @@ public class ArrowController : MonoBehaviour {
 
             hitSomething = true;
 
-            Vector3 randhitpos = new Vector3(0, 0.5f);
+            Vector3 hitOffset = new Vector3(0, 0.5f);
 
             Instantiate(EnemyHit, other.transform.GetChild(0).position, Quaternion.Euler(-90, 0, 0));
 

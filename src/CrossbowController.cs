@@ -120,7 +120,7 @@ public class CrossbowController : MonoBehaviour {
         if (arrow.GetComponent<ArrowController>())
         {
             ArrowController ac = arrow.GetComponent<ArrowController>();
-            Rigidbody arw2 = arrow.GetComponent<Rigidbody>();
+            Rigidbody rigArrow = arrow.GetComponent<Rigidbody>();
             ac.damage = 0;
             ac.damage += damage;
             // Damage grows with the square of the wave count: base 10 at wave 4 gives 10 + 16*3 =
@@ -131,10 +131,10 @@ public class CrossbowController : MonoBehaviour {
                 ac.damage /= 2;
             }
             // The arrow was kinematic while held; physics takes over only from here.
-            arw2.isKinematic = false;
-            arw2.useGravity = true;
+            rigArrow.isKinematic = false;
+            rigArrow.useGravity = true;
 
-            arw2.AddForce(arrow.transform.forward * shootSpeed, ForceMode.VelocityChange);
+            rigArrow.AddForce(arrow.transform.forward * shootSpeed, ForceMode.VelocityChange);
             print("FORCE:" + (fire_pos.transform.forward * shootSpeed));
             arrow.GetComponent<AudioSource>().Play();
 

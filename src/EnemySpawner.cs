@@ -82,9 +82,9 @@ public class EnemySpawner : MonoBehaviour
 
             if (!playedWarhorn) {
                 playedWarhorn = true;
-                AudioSource wahorn = gameObject.AddComponent<AudioSource>();
-                wahorn.clip = warhornSound;
-                wahorn.Play();
+                AudioSource warhorn = gameObject.AddComponent<AudioSource>();
+                warhorn.clip = warhornSound;
+                warhorn.Play();
 
                 stageStart.GetComponent<Animator>().SetTrigger("WaveStartPop");
 

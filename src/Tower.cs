@@ -279,9 +279,9 @@ public class Tower : MonoBehaviour
             if (towerType == "Cannon")
             {
                 //Aim turret's x-rotation towards enemy
-                Quaternion rot2 = Quaternion.LookRotation(closestEnemy.transform.GetChild(0).position - xRot.position);
+                Quaternion pitchRotation = Quaternion.LookRotation(closestEnemy.transform.GetChild(0).position - xRot.position);
                 // The cannon pitch comes from the target, while yaw and roll follow the turret.
-                xRot.rotation = Quaternion.Euler(rot2.eulerAngles.x, turretTransform.rotation.eulerAngles.y, turretTransform.rotation.eulerAngles.z);
+                xRot.rotation = Quaternion.Euler(pitchRotation.eulerAngles.x, turretTransform.rotation.eulerAngles.y, turretTransform.rotation.eulerAngles.z);
             }
             bulletSpawn.transform.rotation = turretTransform.rotation;
             // The cooldown only counts down while the target is in range.
@@ -442,15 +442,15 @@ public class Tower : MonoBehaviour
         if(towerType == "Goo")
         {
             displayBullet.SetActive(false);
-            GameObject gameObject = Instantiate(bulletPrefab, bulletSpawn.transform.position, bulletSpawn.transform.rotation);
-            Goop goop = gameObject.GetComponent<Goop>();
+            GameObject bulletObject = Instantiate(bulletPrefab, bulletSpawn.transform.position, bulletSpawn.transform.rotation);
+            Goop goop = bulletObject.GetComponent<Goop>();
             goop.damage = damage;
         }
         else
         { //Lightning, Rock, Cannon, and Archer towers use same Bullet prefab and Bullet.cs
             displayBullet.SetActive(false);
-            GameObject gameObject = Instantiate(bulletPrefab, bulletSpawn.transform.position, bulletSpawn.transform.rotation);
-            Bullet bullet = gameObject.GetComponent<Bullet>();
+            GameObject bulletObject = Instantiate(bulletPrefab, bulletSpawn.transform.position, bulletSpawn.transform.rotation);
+            Bullet bullet = bulletObject.GetComponent<Bullet>();
             bullet.target = e.transform.GetChild(0);
             bullet.damage = damage;
             bullet.radius = radius;
