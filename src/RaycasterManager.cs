@@ -8,13 +8,13 @@ public class RaycasterManager : MonoBehaviour {
     public Reticle m_Reticle;
 
 	void OnEnable () {
-        VREyeRaycaster[] vrEyeCameras = FindObjectsOfType<VREyeRaycaster>();
+        VREyeRaycaster[] raycasters = FindObjectsOfType<VREyeRaycaster>();
         gearController = FindObjectOfType<OVRGearVrController>();
         m_Reticle = FindObjectOfType<Reticle>();
 
         // Any raycaster not flagged isCamera becomes the controller ray. If several are found, the
         // last one wins.
-        foreach (VREyeRaycaster ray in vrEyeCameras)
+        foreach (VREyeRaycaster ray in raycasters)
         {
             if (ray.isCamera)
             {
